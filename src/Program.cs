@@ -13,6 +13,8 @@ namespace ConsoleApplication3
     {
         static void Main(string[] args)
         {
+            // DotNetZip reads entry names as code page 437, which .NET only has with this provider.
+            System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
             using (Stream zipFileStream = System.IO.File.Open("Countries.zip", FileMode.Open))
             using (ZipInputStream zipInputStream = new ZipInputStream(zipFileStream))
             {
