@@ -32,7 +32,7 @@ namespace ConsoleApplication3
                         Console.WriteLine("File {0}, countries read: {1}", zipEntry.FileName, countries.Items.Length);
                         foreach (Country country in countries.Items)
                         {
-                            Console.WriteLine("   {0}, capital {1}", country.Name, country.Capital);
+                            Console.WriteLine("   {0}, capital {1}", country?.Name, country?.Capital);
                         }
                     }
                     catch (Exception exception)
