@@ -61,7 +61,7 @@ namespace ConsoleApplication3
         }
         #endregion
 
-        static Countries ReadXmlFromZipStream(ZipInputStream zipFile)
+        static Countries ReadXmlFromZipStream(ZipInputStream zipInputStream)
         {
             System.Xml.Serialization.XmlSerializer serializer = new XmlSerializer(typeof(Countries), "http://teste.local/countries");
             Countries countries = null;
@@ -74,7 +74,7 @@ namespace ConsoleApplication3
 
             // Disposing the reader can close the zip stream under it; if it does, the next
             // GetNextEntry call fails and the remaining entries are lost.
-            using (XmlReader source = XmlReader.Create(zipFile, settings))
+            using (XmlReader source = XmlReader.Create(zipInputStream, settings))
             {
                 countries = (Countries)serializer.Deserialize(source);
                 source.Close();
